@@ -268,7 +268,7 @@ namespace SageInternal {
 		public override void OnGraphStatusChanged( SageStatus oldStatus, SageStatus newStatus ) {
 			base.OnGraphStatusChanged( oldStatus, newStatus );
 
-			if (newStatus == SageStatus.RunningForward) {
+			if (newStatus == SageStatus.Starting) {
 				EnableAnimState();
 				SetAnimState( 0.0f, FinalSpeed, BlendGraph.TopParentStateGraph.Layer,
 												BlendGraph.TopParentStateGraph.BlendMode,

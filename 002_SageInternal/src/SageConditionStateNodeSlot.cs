@@ -238,7 +238,7 @@ namespace SageInternal
 		{
 			base.OnGraphStatusChanged(oldStatus, newStatus);
 
-			if(newStatus == SageStatus.Playing || newStatus == SageStatus.Paused)
+			if(newStatus == SageStatus.Starting || newStatus == SageStatus.Active)
 			{
 				if (m_oOnChangedDelegate == null)
 				{

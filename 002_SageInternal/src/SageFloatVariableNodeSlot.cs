@@ -145,14 +145,14 @@ namespace SageInternal
     }
 
     /// <summary>
-    /// The handler is attached on Started or Active and removed on Stopped, so a stopped graph gets
+    /// The handler is attached on Starting or Active and removed on Stopped, so a stopped graph gets
     /// no change callbacks.
     /// </summary>
     public override void OnGraphStatusChanged(SageStatus oldStatus, SageStatus newStatus)
     {
       base.OnGraphStatusChanged(oldStatus, newStatus);
 
-      if(newStatus == SageStatus.Started || newStatus == SageStatus.Active)
+      if(newStatus == SageStatus.Starting || newStatus == SageStatus.Active)
       {
         if(m_oOnChangedDelegate == null)
         {

@@ -33,6 +33,9 @@ namespace UnityEngine
 		}
 
 		public float length { get { return clipLength; } }
+
+		/// <summary>How the clip's states play by default.</summary>
+		public WrapMode wrapMode;
 	}
 
 	public sealed class AnimationState
@@ -45,6 +48,7 @@ namespace UnityEngine
 		{
 			this.clip = clip;
 			this.name = name;
+			wrapMode = clip.wrapMode;
 		}
 
 		public AnimationClip clip { get; private set; }
@@ -156,7 +160,8 @@ namespace UnityEngine
 			state.fadeSpeed = 1f / fadeLength;
 		}
 
-		/// <summary>The animation step: every enabled state advances by its speed, and fades move on.</summary>
+		/// <summary>The animation step: every enabled state advances by its speed, and fades move on.
+		/// A state that plays once (Once or Default) stops at its end and rewinds, as in the engine.</summary>
 		internal void Advance(float deltaTime)
 		{
 			foreach (AnimationState state in states)
@@ -164,6 +169,12 @@ namespace UnityEngine
 				if (!state.enabled)
 					continue;
 				state.time += state.speed * deltaTime;
+				if ((state.wrapMode == WrapMode.Once || state.wrapMode == WrapMode.Default) && state.time >= state.length)
+				{
+					state.enabled = false;
+					state.time = 0f;
+					continue;
+				}
 				if (state.fadeTarget >= 0f)
 				{
 					state.weight = Mathf.MoveTowards(state.weight, state.fadeTarget, state.fadeSpeed * deltaTime);

@@ -1,0 +1,9 @@
+namespace SageInternal
+{
+	/// <summary>
+	/// The editor's view of a graph; the runtime only keeps it.
+	/// </summary>
+	public interface ISageEditorGraph
+	{
+	}
+}

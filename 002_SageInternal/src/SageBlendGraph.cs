@@ -1,0 +1,131 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace SageInternal
+{
+	/// <summary>
+	/// Clips weighted by values. Its time and length are those of its longest clip. With SyncAnims
+	/// the clips share one normalized speed, the weighted mean of their own (speed over length), and
+	/// SyncNormalizedTime runs at it. Graphs nested in it by state slots start and stop with it.
+	/// </summary>
+	public class SageBlendGraph : SageBaseGraph, ISageBlendGraph
+	{
+		private WrapMode m_eWrapMode = WrapMode.Loop;
+		private bool m_bSyncAnims = false;
+		private float m_fSyncNormalizedTime = 0.0f;
+
+		public SageBlendGraph()
+		{
+		}
+
+		static private SageBlendGraph Create(SageGraphConfig graphConfig)
+		{
+			return new SageBlendGraph();
+		}
+
+		public static void Register()
+		{
+			SageGraphDefinition definition = new SageGraphDefinition();
+			definition.createFunc = Create;
+			SageFactory.RegisterGraphType(SageGraphType.Blend, definition);
+		}
+
+		public override SageGraphType GraphType { get { return SageGraphType.Blend; } }
+
+		public WrapMode WrapMode { get { return m_eWrapMode; } set { m_eWrapMode = value; } }
+		public bool SyncAnims { get { return m_bSyncAnims; } set { m_bSyncAnims = value; } }
+		public float SyncNormalizedTime { get { return m_fSyncNormalizedTime; } }
+
+		public float SyncNormalizedSpeed
+		{
+			get
+			{
+				float weights = 0.0f;
+				float speeds = 0.0f;
+				foreach (SageAnimationClipNodeSlot clip in Clips())
+				{
+					if (clip.AnimState != null && clip.GetMaxTime() > 0.0f)
+					{
+						weights += clip.InputWeight;
+						speeds += clip.InputWeight * Mathf.Abs(clip.FinalSpeed) / clip.GetMaxTime();
+					}
+				}
+				return weights > 0.0f ? speeds / weights : 0.0f;
+			}
+		}
+
+		public override float CurrentTime
+		{
+			get
+			{
+				float time = 0.0f;
+				foreach (SageAnimationClipNodeSlot clip in Clips())
+					time = Mathf.Max(time, clip.GetCurrentTime());
+				return time;
+			}
+		}
+
+		public override float MaxTime
+		{
+			get
+			{
+				float time = 0.0f;
+				foreach (SageAnimationClipNodeSlot clip in Clips())
+					time = Mathf.Max(time, clip.GetMaxTime());
+				return time;
+			}
+		}
+
+		/// <summary>
+		/// The clip slots of this graph and of the blend graphs nested in it.
+		/// </summary>
+		public List<SageAnimationClipNodeSlot> Clips()
+		{
+			List<SageAnimationClipNodeSlot> clips = new List<SageAnimationClipNodeSlot>();
+			foreach (ISageNode node in Nodes)
+				foreach (ISageNodeSlot slot in node.Slots)
+				{
+					if (slot is SageAnimationClipNodeSlot)
+						clips.Add((SageAnimationClipNodeSlot)slot);
+					else if (slot is SageBlendGraphStateNodeSlot && ((SageBlendGraphStateNodeSlot)slot).BlendGraph is SageBlendGraph)
+						clips.AddRange(((SageBlendGraph)((SageBlendGraphStateNodeSlot)slot).BlendGraph).Clips());
+				}
+			return clips;
+		}
+
+		public override void ReadFromConfig(SageGraphConfig config)
+		{
+			base.ReadFromConfig(config);
+			m_eWrapMode = (WrapMode)Config.Ints.Get("WrapMode", (int)m_eWrapMode);
+			m_bSyncAnims = Config.Bools.Get("SyncAnims", m_bSyncAnims);
+		}
+
+		public override void Start(float startTime)
+		{
+			m_fSyncNormalizedTime = 0.0f;
+			base.Start(startTime);
+			ForEachNestedState(slot => slot.Start(startTime));
+		}
+
+		public override void Stop(float stopTime)
+		{
+			base.Stop(stopTime);
+			ForEachNestedState(slot => slot.Stop(stopTime));
+		}
+
+		private void ForEachNestedState(System.Action<SageBaseStateNodeSlot> action)
+		{
+			foreach (ISageNode node in Nodes)
+				foreach (ISageNodeSlot slot in node.Slots)
+					if (slot is SageBaseStateNodeSlot)
+						action((SageBaseStateNodeSlot)slot);
+		}
+
+		public override void Update(float deltaTime)
+		{
+			if (m_bSyncAnims && IsActive())
+				m_fSyncNormalizedTime = (m_fSyncNormalizedTime + SyncNormalizedSpeed * deltaTime) % 1.0f;
+			base.Update(deltaTime);
+		}
+	}
+}

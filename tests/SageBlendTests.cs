@@ -1,0 +1,224 @@
+using SageInternal;
+using UnityEngine;
+using Xunit;
+
+public class SageBlendTests
+{
+	static SageNodeSlotConfig Clip(SageGraphConfig blend, int index)
+	{
+		return blend.NodeConfigs[index].NodeSlotConfigs[0];
+	}
+
+	static SageNodeSlotConfig VariableNode(SageGraphConfig blend, SageConfigDictionary variable)
+	{
+		SageNodeSlotConfig node = SageConfigs.Node(blend, SageNodeType.FloatVariable);
+		node.NodeSlotConfig.Strings.Set("VariableGuid", variable.Strings.Get("Guid", ""));
+		return node;
+	}
+
+	/// <summary>A state machine whose one state plays the blend graph.</summary>
+	static void Play(SageConfigs configs, SageGraphConfig blend)
+	{
+		SageConfigs.State(configs.StateMachine("Main", "Blend"), "Blend", blend);
+	}
+
+	[Fact]
+	public void ClipWeightsAndSpeedsComeFromVariablesThroughBlendMinAndMax()
+	{
+		SageConfigs configs = new SageConfigs();
+		SageConfigDictionary mix = configs.Variable("Mix", 0f, 2f);
+		SageConfigDictionary slow = configs.Variable("Slow", 0f, 1f);
+		SageConfigDictionary fast = configs.Variable("Fast", 0f, 1f);
+		SageGraphConfig blend = configs.BlendGraph(WrapMode.Loop, "A", "B");
+		SageNodeSlotConfig a = Clip(blend, 0);
+		SageNodeSlotConfig b = Clip(blend, 1);
+		a.NodePortInputs.Add(new SageNodePortConfig());
+		b.NodePortInputs.Add(new SageNodePortConfig());
+		a.NodePortInputs[1].NodePortConfig.Strings.Set("Guid", System.Guid.NewGuid().ToString());
+		b.NodePortInputs[1].NodePortConfig.Strings.Set("Guid", System.Guid.NewGuid().ToString());
+
+		// Mix blends A over [0, 0.6] into B over [0.4, 1].
+		SageNodeSlotConfig controller = SageConfigs.Node(blend, SageNodeType.FloatBlend);
+		SageNodeConfig blendNode = blend.NodeConfigs[blend.NodeConfigs.Count - 1];
+		foreach (float[] range in new[] { new[] { 0f, 0.6f }, new[] { 0.4f, 1f } })
+		{
+			SageNodeSlotConfig entry = new SageNodeSlotConfig();
+			entry.NodeSlotConfig.Floats.Set("Min", range[0]);
+			entry.NodeSlotConfig.Floats.Set("Max", range[1]);
+			entry.NodePortOutputs.Add(new SageNodePortConfig());
+			entry.NodePortOutputs[0].NodePortConfig.Strings.Set("Guid", System.Guid.NewGuid().ToString());
+			blendNode.NodeSlotConfigs.Add(entry);
+		}
+		SageConfigs.Link(VariableNode(blend, mix), controller);
+		SageConfigs.Link(blendNode.NodeSlotConfigs[1], a);
+		SageConfigs.Link(blendNode.NodeSlotConfigs[2], b);
+
+		// The larger of Slow and Fast drives A's speed, the smaller B's.
+		SageNodeSlotConfig max = SageConfigs.Node(blend, SageNodeType.FloatMax);
+		SageNodeSlotConfig min = SageConfigs.Node(blend, SageNodeType.FloatMin);
+		max.NodePortInputs.Add(new SageNodePortConfig());
+		min.NodePortInputs.Add(new SageNodePortConfig());
+		max.NodePortInputs[1].NodePortConfig.Strings.Set("Guid", System.Guid.NewGuid().ToString());
+		min.NodePortInputs[1].NodePortConfig.Strings.Set("Guid", System.Guid.NewGuid().ToString());
+		SageNodeSlotConfig slowNode = VariableNode(blend, slow);
+		SageNodeSlotConfig fastNode = VariableNode(blend, fast);
+		SageConfigs.Link(slowNode, max);
+		SageConfigs.Link(fastNode, max, 0, 1);
+		SageConfigs.Link(slowNode, min);
+		SageConfigs.Link(fastNode, min, 0, 1);
+		SageConfigs.Link(max, a, 0, 1);
+		SageConfigs.Link(min, b, 0, 1);
+		Play(configs, blend);
+		SageController sage = configs.Run("A", 1f, "B", 1f);
+
+		sage.SetFloat("Mix", 0.9f);
+		sage.SetFloat("Slow", 0.25f);
+		sage.SetFloat("Fast", 0.75f);
+		PlayerLoop.Step(0.02f);
+		Assert.Equal(0.75f, sage.animation["A"].weight, 3);
+		Assert.Equal(0.25f, sage.animation["B"].weight, 3);
+		Assert.Equal(1.75f, sage.animation["A"].speed, 3);
+		Assert.Equal(1.25f, sage.animation["B"].speed, 3);
+
+		sage.SetFloat("Mix", 0.2f);
+		PlayerLoop.Step(0.02f);
+		Assert.Equal(1f, sage.animation["A"].weight, 3);
+		Assert.Equal(0f, sage.animation["B"].weight, 3);
+	}
+
+	[Fact]
+	public void SyncedClipsShareOneNormalizedSpeed()
+	{
+		SageConfigs configs = new SageConfigs();
+		SageGraphConfig blend = configs.BlendGraph(WrapMode.Loop, "Short", "Long");
+		blend.GraphConfig.Bools.Set("SyncAnims", true);
+		Play(configs, blend);
+		SageController sage = configs.Run("Short", 1f, "Long", 2f);
+
+		PlayerLoop.Step(0.02f);
+		// The mean of 1 and 0.5 cycles a second is 0.75: each clip plays at its length times that.
+		Assert.Equal(0.75f, sage.animation["Short"].speed, 3);
+		Assert.Equal(1.5f, sage.animation["Long"].speed, 3);
+	}
+
+	[Fact]
+	public void ClipMovementGoesToTheDelegateOrMovesTheTarget()
+	{
+		SageConfigs configs = new SageConfigs();
+		SageGraphConfig blend = configs.BlendGraph(WrapMode.Loop, "Walk");
+		Clip(blend, 0).NodeSlotConfig.Bools.Set("ApplyMovement", true);
+		Clip(blend, 0).NodeSlotConfig.Vector3s.Set("MovementAmount", new Vector3(0f, 0f, 2f));
+		Clip(blend, 0).NodeSlotConfig.Vector3s.Set("RotationAmount", new Vector3(0f, 90f, 0f));
+		Play(configs, blend);
+		SageController sage = configs.Run("Walk", 1f);
+		Vector3 start = sage.transform.position;
+		Vector3 moved = Vector3.zero;
+		Vector3 turned = Vector3.zero;
+		sage.SetApplyMovementDelegate((movement, rotation, target) =>
+		{
+			moved += movement;
+			turned += rotation;
+			return target == sage.gameObject;
+		});
+
+		PlayerLoop.Run(0.5f);
+		Assert.Equal(1f, moved.z, 2);
+		Assert.Equal(45f, turned.y, 1);
+		Assert.Equal(start, sage.transform.position);
+
+		float startAngle = sage.transform.rotation.eulerAngles.y;
+		sage.SetApplyMovementDelegate(null);
+		PlayerLoop.Run(0.5f);
+		Assert.Equal(0.97f, (sage.transform.position - start).magnitude, 2); // a 45 degree arc of length 1
+		Assert.Equal(45f, sage.transform.rotation.eulerAngles.y - startAngle, 1);
+	}
+
+	[Fact]
+	public void AnimListStatePicksItsClipsByTheirRelativeChance()
+	{
+		SageConfigs configs = new SageConfigs();
+		SageGraphConfig machine = configs.StateMachine("Main", "List");
+		SageConfigs.State(machine, "List", configs.BlendGraph(WrapMode.Loop), SageNodeType.AnimListState);
+		SageNodeSlotConfig list = new SageNodeSlotConfig();
+		list.NodeSlotConfig.Ints.Set("AnimCount", 2);
+		list.NodeSlotConfig.Strings.Set("AnimName0", "A");
+		list.NodeSlotConfig.Floats.Set("AnimChance0", 1f);
+		list.NodeSlotConfig.Strings.Set("AnimName1", "B");
+		list.NodeSlotConfig.Floats.Set("AnimChance1", 3f);
+		list.NodeSlotConfig.Floats.Set("AnimSpeed1", 2f);
+		machine.NodeConfigs[0].NodeSlotConfigs.Add(list);
+		Random.InitState(7);
+		SageController sage = configs.Run("A", 1f, "B", 1f);
+
+		int b = 0;
+		for (int i = 0; i < 200; i++)
+		{
+			sage.ForceState("Main", "List", 0f);
+			PlayerLoop.Step(0.02f);
+			if (sage.animation["B"].weight == 1f)
+			{
+				b++;
+				Assert.Equal(2f, sage.animation["B"].speed);
+				Assert.Equal(0f, sage.animation["A"].weight);
+			}
+			else
+			{
+				Assert.Equal(1f, sage.animation["A"].weight);
+			}
+		}
+		Assert.InRange(b, 130, 170);
+	}
+
+	[Fact]
+	public void StateMachineStatesRunTheirNestedStateMachine()
+	{
+		SageConfigs configs = new SageConfigs();
+		SageGraphConfig inner = configs.StateMachine("Inner", "Idle");
+		SageGraphConfig upper = configs.StateMachine("Upper", "Wave");
+		inner.GraphConfig.Bools.Set("StartActive", false);
+		upper.GraphConfig.Bools.Set("StartActive", false);
+		SageConfigs.State(inner, "Idle", configs.BlendGraph(WrapMode.Loop, "Idle"));
+		SageConfigs.State(upper, "Wave", configs.BlendGraph(WrapMode.Loop, "Wave"));
+		SageGraphConfig outer = configs.StateMachine("Outer", "Sub");
+		SageConfigs.Node(outer, SageNodeType.StateMachineState, "Sub").NodeSlotConfig.Strings.Set("StateGraphGuid", inner.GraphConfig.Strings.Get("Guid", ""));
+		SageConfigs.State(outer, "Rest", configs.BlendGraph(WrapMode.Loop, "Rest"));
+		SageConfigs.Node(outer, SageNodeType.ParallelStateMachineState, "Upper").NodeSlotConfig.Strings.Set("StateGraphGuid", upper.GraphConfig.Strings.Get("Guid", ""));
+		SageController sage = configs.Run("Idle", 1f, "Wave", 1f, "Rest", 1f);
+
+		PlayerLoop.Run(0.5f);
+		Assert.Equal("Idle", sage.GetStateMachineCurrentState("Inner"));
+		Assert.Equal(1f, sage.animation["Idle"].weight);
+		Assert.Equal(1f, sage.animation["Wave"].weight);
+
+		sage.ForceState("Outer", "Rest", 0.25f);
+		PlayerLoop.Run(0.5f);
+		Assert.False(sage.IsStateMachineActive("Inner"));
+		Assert.Equal(0f, sage.animation["Idle"].weight);
+		Assert.Equal(1f, sage.animation["Rest"].weight);
+		Assert.Equal(1f, sage.animation["Wave"].weight);
+	}
+
+	[Fact]
+	public void SuspendedLibraryPlaysItsOwnClipsThenResumesAtItsGlobalSpeed()
+	{
+		SageConfigs configs = new SageConfigs();
+		Play(configs, configs.BlendGraph(WrapMode.Loop, "Idle"));
+		SageController sage = configs.Run("Idle", 1f, "Wave", 1f, "Bow", 1f);
+		sage.Library.GlobalSpeed = 0.5f;
+
+		Assert.True(sage.Library.SuspendAndPlayAnimations(new System.Collections.Generic.List<string> { "Wave", "Bow" }, 1f, 0.1f, 0.2f, 0.1f));
+		PlayerLoop.Run(0.5f);
+		Assert.True(sage.Library.IsSuspended);
+		Assert.Equal(0f, sage.animation["Idle"].weight);
+		Assert.Equal(1f, sage.animation["Wave"].weight);
+		PlayerLoop.Run(0.8f);
+		Assert.Equal(1f, sage.animation["Bow"].weight);
+		Assert.False(sage.animation["Wave"].enabled);
+		PlayerLoop.Run(1f);
+		Assert.False(sage.Library.IsSuspended);
+		Assert.Equal(1f, sage.animation["Idle"].weight);
+		Assert.Equal(0.5f, sage.animation["Idle"].speed);
+		Assert.False(sage.animation["Bow"].enabled);
+		Assert.False(sage.Library.SuspendAndPlayAnimation("Missing", 1f, 0.1f, 0.1f));
+	}
+}
