@@ -62,7 +62,7 @@ public class OnlineFeatures : MonoBehaviour
 		Achievement newAchievement10 = new Achievement();
 		newAchievement10.name = "grp.last";
 		newAchievement10.id = string.Empty;
-		achievements.Add("last",newAchievement10);
+		achievements.Add("grp.last",newAchievement10);
 		
 		Achievement newAchievement11 = new Achievement();
 		newAchievement11.name = "grp.conquered";
