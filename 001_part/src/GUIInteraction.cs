@@ -590,8 +590,7 @@ public class GUIInteraction : MonoBehaviour
 	
 	void ChooseChineseSimplified()
 	{
-		// The Localisation key and the saved PlayerPrefs value are separate strings.
-		Localisation.SetLanguage("ChineseSimplfied");
+		Localisation.SetLanguage("ChineseSimplified");
 		PlayerPrefs.SetString("Language","ChineseSimplified");
 		SetLanguageAttributes(chineseFont,chineseMaterial);
 	}
