@@ -93,11 +93,14 @@ namespace SageInternal
 			return clips;
 		}
 
+		/// <summary>
+		/// The wrap mode is read before the nodes, as the clips take it up when they read theirs.
+		/// </summary>
 		public override void ReadFromConfig(SageGraphConfig config)
 		{
+			m_eWrapMode = (WrapMode)config.GraphConfig.Ints.Get("WrapMode", (int)m_eWrapMode);
+			m_bSyncAnims = config.GraphConfig.Bools.Get("SyncAnims", m_bSyncAnims);
 			base.ReadFromConfig(config);
-			m_eWrapMode = (WrapMode)Config.Ints.Get("WrapMode", (int)m_eWrapMode);
-			m_bSyncAnims = Config.Bools.Get("SyncAnims", m_bSyncAnims);
 		}
 
 		public override void Start(float startTime)
