@@ -264,6 +264,7 @@ public class GUIInteraction : MonoBehaviour
 		else
 		{
 			panelManager.BringIn("DiveAttempt");
+			diverFemale.gameObject.SetActiveRecursively(false);
 			diverMale.gameObject.SetActiveRecursively(true);
 			// CharacterSet is broadcast before GameStarted, so listeners already know the diver
 			// when the game starts.

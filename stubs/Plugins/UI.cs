@@ -39,7 +39,8 @@ public delegate void PointerHandler(ref POINTER_INFO ptr);
 
 /// <summary>
 /// A control that can be touched. A press tells the input delegates PRESS; a release tells them
-/// RELEASE and then calls the method named methodName on the target's game object.
+/// RELEASE, then calls the method named methodName on the target's game object and brings in its
+/// panel.
 /// </summary>
 public class TouchControl : MonoBehaviour
 {
@@ -47,6 +48,10 @@ public class TouchControl : MonoBehaviour
 	/// method's name; set by the scene.</summary>
 	public MonoBehaviour target;
 	public string methodName = string.Empty;
+
+	/// <summary>Stand-in: the panel that a release then brings in, if any; set by the scene.</summary>
+	public UIPanelManager panelManager;
+	public string panel = string.Empty;
 
 	readonly List<PointerHandler> inputDelegates = new List<PointerHandler>();
 
@@ -61,6 +66,8 @@ public class TouchControl : MonoBehaviour
 		Tell(POINTER_INFO.INPUT_EVENT.RELEASE);
 		if (target != null && methodName != string.Empty)
 			target.gameObject.SendMessage(methodName);
+		if (panelManager != null && panel != string.Empty)
+			panelManager.BringIn(panel);
 	}
 
 	/// <summary>Stand-in: a press and then a release.</summary>

@@ -79,8 +79,18 @@ namespace UnityEngine
 			}
 		}
 
-		public void AddRelativeForce(Vector3 relativeForce) { force += transform.rotation * relativeForce; }
-		public void AddRelativeTorque(Vector3 relativeTorque) { torque += relativeTorque; }
+		/// <summary>A body whose object is switched off is not simulated, and forces on it are lost.</summary>
+		public void AddRelativeForce(Vector3 relativeForce)
+		{
+			if (gameObject.activeInHierarchy)
+				force += transform.rotation * relativeForce;
+		}
+
+		public void AddRelativeTorque(Vector3 relativeTorque)
+		{
+			if (gameObject.activeInHierarchy)
+				torque += relativeTorque;
+		}
 
 		internal override Component Clone()
 		{

@@ -68,9 +68,9 @@ namespace UnityEngine
 
 	/// <summary>
 	/// Loads from the Assets folder beside the program. A file named NAME.asset is a ScriptableObject:
-	/// JSON naming its class in "m_Script" and holding its serialized fields (public ones and those
-	/// marked SerializeField). Any other file is a TextAsset. An asset loads once and is then among
-	/// the loaded assets.
+	/// JSON naming its class in "m_Script" (as "Class, Assembly") and holding its serialized fields
+	/// (public ones and those marked SerializeField). Any other file is a TextAsset. An asset loads
+	/// once and is then among the loaded assets.
 	/// </summary>
 	public static class Resources
 	{
@@ -89,7 +89,7 @@ namespace UnityEngine
 			if (files[0].EndsWith(".asset"))
 			{
 				JObject json = JObject.Parse(text);
-				asset = (Object)Activator.CreateInstance(FindType((string)json["m_Script"]));
+				asset = (Object)Activator.CreateInstance(Type.GetType((string)json["m_Script"], true));
 				JsonSerializer.Create(new JsonSerializerSettings { ContractResolver = new SerializedFields() })
 					.Populate(json.CreateReader(), asset);
 			}
@@ -101,17 +101,6 @@ namespace UnityEngine
 			loaded[path] = asset;
 			Object.AddAsset(asset);
 			return asset;
-		}
-
-		static Type FindType(string name)
-		{
-			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type type = assembly.GetType(name);
-				if (type != null)
-					return type;
-			}
-			throw new TypeLoadException("No class " + name + " for the asset");
 		}
 
 		/// <summary>The fields the engine serializes: public ones and those marked SerializeField,
