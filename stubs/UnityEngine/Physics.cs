@@ -42,7 +42,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Gravity, forces and torques, drag and angular drag, integrated each fixed step for bodies that
+	/// Gravity, forces and torques, and angular drag, integrated each fixed step for bodies that
 	/// are not kinematic. Entering a trigger box sends OnTriggerEnter; entering a solid box sends
 	/// OnCollisionEnter once, and the body then rests on its top.
 	/// </summary>
@@ -55,11 +55,10 @@ namespace UnityEngine
 		Vector3 torque;
 		List<BoxCollider> inside = new List<BoxCollider>();
 
-		public Vector3 velocity;
+		Vector3 velocity;
 		/// <summary>Radians per second about each world axis.</summary>
-		public Vector3 angularVelocity;
-		public float mass = 1f;
-		public float drag;
+		Vector3 angularVelocity;
+		const float mass = 1f;
 		public float angularDrag = 0.05f;
 		/// <summary>Resistance to turning about each of the body's own axes.</summary>
 		public Vector3 inertiaTensor = Vector3.one;
@@ -124,7 +123,6 @@ namespace UnityEngine
 			if (!kinematic)
 			{
 				velocity += (gravity + force / mass) * dt;
-				velocity *= Mathf.Clamp01(1f - drag * dt);
 				Quaternion r = transform.rotation;
 				Vector3 local = Quaternion.Inverse(r) * torque;
 				angularVelocity += r * new Vector3(local.x / inertiaTensor.x, local.y / inertiaTensor.y, local.z / inertiaTensor.z) * dt;

@@ -57,7 +57,6 @@ namespace UnityEngine
 					a.Advance(deltaTime);
 			}
 			Message("LateUpdate");
-			Time.time += deltaTime;
 			Input.EndFrame();
 		}
 
@@ -85,7 +84,6 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in GameObject.scene.ToArray())
 				go.MarkDestroyed();
-			Time.time = 0f;
 			fixedTimeLeft = 0f;
 			Input.EndFrame();
 			Application.isPlaying = false;
@@ -168,7 +166,6 @@ namespace UnityEngine
 		/// <summary>The frame's length; inside FixedUpdate, the fixed step.</summary>
 		public static float deltaTime { get; internal set; }
 		public static float fixedDeltaTime { get { return 0.02f; } }
-		public static float time { get; internal set; }
 	}
 
 	/// <summary>Keys, buttons and axes hold what the player's device reports; the stand-in's player

@@ -47,11 +47,10 @@ namespace UnityEngine
 		public string text { get { return content; } }
 	}
 
+	/// <summary>There is nothing to draw the particles on.</summary>
 	public sealed class ParticleSystem : Component
 	{
-		public bool isPlaying { get; private set; }
-
-		public void Play() { isPlaying = true; }
+		public void Play() { }
 	}
 
 	public sealed class AudioClip : Object
@@ -69,13 +68,7 @@ namespace UnityEngine
 		/// <summary>Stand-in: every clip it was asked to play, in order.</summary>
 		public readonly List<AudioClip> played = new List<AudioClip>();
 
-		public bool isPlaying { get; private set; }
-
-		public void Play()
-		{
-			isPlaying = true;
-			played.Add(clip);
-		}
+		public void Play() { played.Add(clip); }
 
 		public void PlayOneShot(AudioClip clip) { played.Add(clip); }
 	}
