@@ -23,8 +23,8 @@ public static class Program
 	public static void Main(string[] args)
 	{
 		int prefs = Array.IndexOf(args, "--prefs");
-		Scene scene = Start(prefs >= 0 && prefs + 1 < args.Length ? args[prefs + 1] : null);
 		Console.WriteLine("High diving. Type help for the commands.");
+		Scene scene = Start(prefs >= 0 && prefs + 1 < args.Length ? args[prefs + 1] : null);
 		Console.WriteLine("screen: " + scene.panels.panelIn);
 		string line;
 		do
