@@ -25,7 +25,10 @@ public class SageRuntimeTests
 	public void LibraryIsBuiltFromItsConfigAndStartsItsActiveStateMachine()
 	{
 		SageNodeSlotConfig idle, walk, condition;
-		SageController controller = IdleWalk(out idle, out walk, out condition).Run("Idle", 1f, "Walk", 1f);
+		SageConfigs configs = IdleWalk(out idle, out walk, out condition);
+		configs.Library.StateGraphConfigs[0].GraphConfig.Ints.Set("Layer", 2);
+		configs.Library.StateGraphConfigs[0].GraphConfig.Ints.Set("BlendMode", (int)AnimationBlendMode.Additive);
+		SageController controller = configs.Run("Idle", 1f, "Walk", 1f);
 
 		ISageLibrary library = controller.Library;
 		Assert.Single(library.Variables);
@@ -37,6 +40,8 @@ public class SageRuntimeTests
 		Assert.Equal("Idle", controller.GetStateMachineCurrentState("Main"));
 		PlayerLoop.Run(0.5f);
 		Assert.Equal(1f, controller.animation["Idle"].weight);
+		Assert.Equal(2, controller.animation["Idle"].layer);
+		Assert.Equal(AnimationBlendMode.Additive, controller.animation["Idle"].blendMode);
 		Assert.Equal(0f, controller.animation["Walk"].weight);
 	}
 

@@ -81,8 +81,16 @@ namespace SageInternal
 		/// </summary>
 		public List<SageAnimationClipNodeSlot> Clips()
 		{
+			return Clips(Nodes);
+		}
+
+		/// <summary>
+		/// The clip slots among the nodes and in the blend graphs their state slots play.
+		/// </summary>
+		public static List<SageAnimationClipNodeSlot> Clips(List<ISageNode> nodes)
+		{
 			List<SageAnimationClipNodeSlot> clips = new List<SageAnimationClipNodeSlot>();
-			foreach (ISageNode node in Nodes)
+			foreach (ISageNode node in nodes)
 				foreach (ISageNodeSlot slot in node.Slots)
 				{
 					if (slot is SageAnimationClipNodeSlot)

@@ -298,26 +298,9 @@ namespace SageInternal
 				animState.RemoveMixingTransform(mixing.m_oTransform);
 		}
 
-		/// <summary>
-		/// The clips of the blend graphs this graph's states play.
-		/// </summary>
-		private List<SageAnimationClipNodeSlot> Clips()
-		{
-			List<SageAnimationClipNodeSlot> clips = new List<SageAnimationClipNodeSlot>();
-			foreach (ISageNode node in Nodes)
-			{
-				foreach (ISageNodeSlot slot in node.Slots)
-				{
-					if (slot is SageBlendGraphStateNodeSlot && ((SageBlendGraphStateNodeSlot)slot).BlendGraph is SageBlendGraph)
-						clips.AddRange(((SageBlendGraph)((SageBlendGraphStateNodeSlot)slot).BlendGraph).Clips());
-				}
-			}
-			return clips;
-		}
-
 		public void UpdateAllMixingTransforms()
 		{
-			foreach (SageAnimationClipNodeSlot clip in Clips())
+			foreach (SageAnimationClipNodeSlot clip in SageBlendGraph.Clips(Nodes))
 			{
 				RemoveMixingTransforms(clip.AnimState);
 				AddMixingTransforms(clip.AnimState);
@@ -326,7 +309,7 @@ namespace SageInternal
 
 		public void RemoveAllMixingTransforms()
 		{
-			foreach (SageAnimationClipNodeSlot clip in Clips())
+			foreach (SageAnimationClipNodeSlot clip in SageBlendGraph.Clips(Nodes))
 				RemoveMixingTransforms(clip.AnimState);
 		}
 	}
