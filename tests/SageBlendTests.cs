@@ -32,10 +32,8 @@ public class SageBlendTests
 		SageGraphConfig blend = configs.BlendGraph(WrapMode.Loop, "A", "B");
 		SageNodeSlotConfig a = Clip(blend, 0);
 		SageNodeSlotConfig b = Clip(blend, 1);
-		a.NodePortInputs.Add(new SageNodePortConfig());
-		b.NodePortInputs.Add(new SageNodePortConfig());
-		a.NodePortInputs[1].NodePortConfig.Strings.Set("Guid", System.Guid.NewGuid().ToString());
-		b.NodePortInputs[1].NodePortConfig.Strings.Set("Guid", System.Guid.NewGuid().ToString());
+		a.NodePortInputs.Add(SageConfigs.Port());
+		b.NodePortInputs.Add(SageConfigs.Port());
 
 		// Mix blends A over [0, 0.6] into B over [0.4, 1].
 		SageNodeSlotConfig controller = SageConfigs.Node(blend, SageNodeType.FloatBlend);
@@ -45,8 +43,7 @@ public class SageBlendTests
 			SageNodeSlotConfig entry = new SageNodeSlotConfig();
 			entry.NodeSlotConfig.Floats.Set("Min", range[0]);
 			entry.NodeSlotConfig.Floats.Set("Max", range[1]);
-			entry.NodePortOutputs.Add(new SageNodePortConfig());
-			entry.NodePortOutputs[0].NodePortConfig.Strings.Set("Guid", System.Guid.NewGuid().ToString());
+			entry.NodePortOutputs.Add(SageConfigs.Port());
 			blendNode.NodeSlotConfigs.Add(entry);
 		}
 		SageConfigs.Link(VariableNode(blend, mix), controller);
@@ -56,10 +53,8 @@ public class SageBlendTests
 		// The larger of Slow and Fast drives A's speed, the smaller B's.
 		SageNodeSlotConfig max = SageConfigs.Node(blend, SageNodeType.FloatMax);
 		SageNodeSlotConfig min = SageConfigs.Node(blend, SageNodeType.FloatMin);
-		max.NodePortInputs.Add(new SageNodePortConfig());
-		min.NodePortInputs.Add(new SageNodePortConfig());
-		max.NodePortInputs[1].NodePortConfig.Strings.Set("Guid", System.Guid.NewGuid().ToString());
-		min.NodePortInputs[1].NodePortConfig.Strings.Set("Guid", System.Guid.NewGuid().ToString());
+		max.NodePortInputs.Add(SageConfigs.Port());
+		min.NodePortInputs.Add(SageConfigs.Port());
 		SageNodeSlotConfig slowNode = VariableNode(blend, slow);
 		SageNodeSlotConfig fastNode = VariableNode(blend, fast);
 		SageConfigs.Link(slowNode, max);

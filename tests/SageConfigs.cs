@@ -17,7 +17,7 @@ class SageConfigs
 		return guid;
 	}
 
-	static SageNodePortConfig Port()
+	public static SageNodePortConfig Port()
 	{
 		SageNodePortConfig port = new SageNodePortConfig();
 		NewGuid(port.NodePortConfig);
