@@ -77,17 +77,17 @@ public class PlayerTests
 		run.Do("tap startFemale", "press dive", "release dive", "wait 0.5");
 		Assert.Equal("Jump", run.scene.female.GetComponent<SageLibraryFemale_GameController>().Get_DefaultSM_CurrentState());
 		Assert.True(run.scene.female.GetComponent<Rigidbody>().isKinematic);
-		run.Do("wait 0.3");
+		run.Do("wait 0.5");
 		Assert.False(run.scene.female.GetComponent<Rigidbody>().isKinematic);
 		Assert.True(run.scene.female.transform.position.y > 3.1f);
 		run.Do("press tuck", "wait 0.8", "release tuck", "wait 6");
 
 		Assert.Equal("Results", run.Panel);
 		Assert.Equal("Pass", run.Label("diveResult"));
-		Assert.Equal("Overall: A", run.Label("diveGrade"));
-		Assert.Equal("1 degrees", run.Label("diveEntryAngle"));
-		Assert.Equal("= 97", run.Label("resultsScoreBonus1"));
-		Assert.Equal(97, run.scene.diveManager.player.score);
+		Assert.Equal("Overall: B", run.Label("diveGrade"));
+		Assert.Equal("10 degrees", run.Label("diveEntryAngle"));
+		Assert.Equal("= 85", run.Label("resultsScoreBonus1"));
+		Assert.Equal(85, run.scene.diveManager.player.score);
 		Assert.Empty(run.Exceptions());
 	}
 

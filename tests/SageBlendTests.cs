@@ -215,5 +215,13 @@ public class SageBlendTests
 		Assert.Equal(0.5f, sage.animation["Idle"].speed);
 		Assert.False(sage.animation["Bow"].enabled);
 		Assert.False(sage.Library.SuspendAndPlayAnimation("Missing", 1f, 0.1f, 0.1f));
+
+		// With no cross-blend or in time, a clip that the engine has stopped at its end counts as ended.
+		Assert.True(sage.Library.SuspendAndPlayAnimations(new System.Collections.Generic.List<string> { "Wave", "Bow" }, 1f, 0.1f, 0f, 0f));
+		PlayerLoop.Run(1.2f);
+		Assert.Equal(1f, sage.animation["Bow"].weight);
+		PlayerLoop.Run(1f);
+		Assert.False(sage.Library.IsSuspended);
+		Assert.Equal(1f, sage.animation["Idle"].weight);
 	}
 }

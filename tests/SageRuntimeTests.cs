@@ -43,6 +43,9 @@ public class SageRuntimeTests
 		Assert.Equal(2, controller.animation["Idle"].layer);
 		Assert.Equal(AnimationBlendMode.Additive, controller.animation["Idle"].blendMode);
 		Assert.Equal(0f, controller.animation["Walk"].weight);
+		// A graph that has not run holds its clips disabled and rewound.
+		Assert.False(controller.animation["Walk"].enabled);
+		Assert.Equal(0f, controller.animation["Walk"].time);
 	}
 
 	[Fact]
@@ -127,13 +130,15 @@ public class SageRuntimeTests
 		SageNodeSlotConfig land = SageConfigs.State(machine, "Land", configs.BlendGraph(WrapMode.Loop, "Land"));
 		SageNodeSlotConfig closed = SageConfigs.Condition(machine, configs.Variable("Never", 0f, 1f), Condition.Equal, 1f);
 		land.NodeSlotConfig.Floats.Set("InCost", 3f);
+		jump.NodeSlotConfig.Floats.Set("OutTime", 0f);
 		SageConfigs.Link(jump, closed);
 		SageConfigs.Link(jump, land);
 		SageConfigs.Link(jump, fall);
 		SageController controller = configs.Run("Jump", 1f, "Fall", 1f, "Land", 1f);
 		Assert.Equal(WrapMode.Once, controller.animation["Jump"].wrapMode);
 
-		PlayerLoop.Run(0.6f);
+		// With no out time, the state ends when the engine stops its clip at the end.
+		PlayerLoop.Run(0.9f);
 		Assert.Equal("Jump", controller.GetStateMachineCurrentState("Main"));
 		PlayerLoop.Run(0.3f);
 		Assert.Equal("Fall", controller.GetStateMachineCurrentState("Main"));

@@ -23,6 +23,14 @@ namespace SageInternal
 		private ISageStateGraph m_oTopParentStateGraph;
 		private ISageBlendGraph m_oTopParentBlendGraph;
 		private List<ISageNode> m_oNodes = new List<ISageNode>();
+		private ISageEditorGraph m_oEditor;
+
+		private SageStateEnteredDelegate m_oGraphStarted;
+		private SageStateUpdatedDelegate m_oGraphUpdated;
+		private SageStateExitedDelegate m_oGraphStopped;
+
+		private bool m_bVisualizeImmediately = false;
+		private bool m_bVirtualGraph = false;
 
 		private SageStatus m_eStatus = SageStatus.Stopped;
 		private float m_fStatusPerc = 0.0f;
@@ -35,17 +43,17 @@ namespace SageInternal
 		public SageConfigDictionary Config { get { return m_oConfig; } }
 		public Guid Guid { get { return m_oGuid; } }
 		public string Name { get { return m_szName; } }
-		public ISageEditorGraph Editor { set; private get; }
+		public ISageEditorGraph Editor { set { m_oEditor = value; } }
 		public ISageLibrary Library { get { return m_oLibrary; } set { m_oLibrary = value; } }
 		public List<ISageNode> Nodes { get { return m_oNodes; } }
 		public abstract SageGraphType GraphType { get; }
 
-		public SageStateEnteredDelegate GraphStarted { get; set; }
-		public SageStateUpdatedDelegate GraphUpdated { get; set; }
-		public SageStateExitedDelegate GraphStopped { get; set; }
+		public SageStateEnteredDelegate GraphStarted { get { return m_oGraphStarted; } set { m_oGraphStarted = value; } }
+		public SageStateUpdatedDelegate GraphUpdated { get { return m_oGraphUpdated; } set { m_oGraphUpdated = value; } }
+		public SageStateExitedDelegate GraphStopped { get { return m_oGraphStopped; } set { m_oGraphStopped = value; } }
 
-		public bool VisualizeImmediately { set; private get; }
-		public bool VirtualGraph { set; private get; }
+		public bool VisualizeImmediately { set { m_bVisualizeImmediately = value; } }
+		public bool VirtualGraph { set { m_bVirtualGraph = value; } }
 
 		public SageStatus Status { get { return m_eStatus; } }
 		public float StatusPerc { get { return m_fStatusPerc; } }
@@ -116,8 +124,9 @@ namespace SageInternal
 
 		public virtual void Init()
 		{
-			foreach (ISageNodePort port in Ports())
-				port.Init();
+			List<ISageNodePort> ports = Ports();
+			for (int i = 0; i < ports.Count; i++)
+				ports[i].Init();
 		}
 
 		public virtual void PostInit()
@@ -129,16 +138,19 @@ namespace SageInternal
 		/// <summary>
 		/// Every port of every slot of the graph.
 		/// </summary>
-		public IEnumerable<ISageNodePort> Ports()
+		public List<ISageNodePort> Ports()
 		{
+			List<ISageNodePort> ports = new List<ISageNodePort>();
 			for (int i = 0; i < m_oNodes.Count; i++)
-				foreach (ISageNodeSlot slot in m_oNodes[i].Slots)
+			{
+				List<ISageNodeSlot> slots = m_oNodes[i].Slots;
+				for (int j = 0; j < slots.Count; j++)
 				{
-					foreach (ISageNodePort port in slot.Inputs)
-						yield return port;
-					foreach (ISageNodePort port in slot.Outputs)
-						yield return port;
+					ports.AddRange(slots[j].Inputs);
+					ports.AddRange(slots[j].Outputs);
 				}
+			}
+			return ports;
 		}
 
 		/// <summary>
@@ -199,8 +211,8 @@ namespace SageInternal
 		{
 			m_fStatusSpeed = startTime > 0.0f ? 1.0f / startTime : 0.0f;
 			SetStatus(SageStatus.Starting);
-			if (GraphStarted != null)
-				GraphStarted();
+			if (m_oGraphStarted != null)
+				m_oGraphStarted();
 			if (startTime <= 0.0f && m_eStatus == SageStatus.Starting)
 			{
 				m_fStatusPerc = 1.0f;
@@ -214,8 +226,8 @@ namespace SageInternal
 				return;
 			m_fStatusSpeed = stopTime > 0.0f ? 1.0f / stopTime : 0.0f;
 			SetStatus(SageStatus.Stopping);
-			if (GraphStopped != null)
-				GraphStopped();
+			if (m_oGraphStopped != null)
+				m_oGraphStopped();
 			if (stopTime <= 0.0f && m_eStatus == SageStatus.Stopping)
 			{
 				m_fStatusPerc = 0.0f;
@@ -248,8 +260,8 @@ namespace SageInternal
 			for (int i = 0; i < m_oNodes.Count; i++)
 				m_oNodes[i].Update(deltaTime);
 
-			if (GraphUpdated != null && m_eStatus != SageStatus.Stopping)
-				GraphUpdated(deltaTime);
+			if (m_oGraphUpdated != null && m_eStatus != SageStatus.Stopping)
+				m_oGraphUpdated(deltaTime);
 		}
 
 		/// <summary>

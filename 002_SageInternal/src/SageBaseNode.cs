@@ -10,13 +10,14 @@ namespace SageInternal
 	public abstract class SageBaseNode : ISageNode
 	{
 		private SageConfigDictionary m_oConfig = new SageConfigDictionary();
+		private ISageEditorNode m_oEditor;
 		private Guid m_oGuid = Guid.NewGuid();
 		private ISageGraph m_oParent;
 		private List<ISageNodeSlot> m_oSlots = new List<ISageNodeSlot>();
 
 		public SageConfigDictionary Config { get { return m_oConfig; } }
 		public Guid Guid { get { return m_oGuid; } }
-		public ISageEditorNode Editor { set; private get; }
+		public ISageEditorNode Editor { set { m_oEditor = value; } }
 		public ISageGraph Parent { get { return m_oParent; } set { m_oParent = value; } }
 		public List<ISageNodeSlot> Slots { get { return m_oSlots; } }
 

@@ -8,12 +8,13 @@ namespace SageInternal
 	public abstract class SageBaseNodeSlot : ISageNodeSlot
 	{
 		private SageConfigDictionary m_oConfig = new SageConfigDictionary();
+		private ISageEditorNodeSlot m_oEditor;
 		private ISageNode m_oParent;
 		private List<ISageNodePort> m_oInputs = new List<ISageNodePort>();
 		private List<ISageNodePort> m_oOutputs = new List<ISageNodePort>();
 
 		public SageConfigDictionary Config { get { return m_oConfig; } }
-		public ISageEditorNodeSlot Editor { set; private get; }
+		public ISageEditorNodeSlot Editor { set { m_oEditor = value; } }
 		public ISageNode Parent { get { return m_oParent; } set { m_oParent = value; } }
 		public ISageGraph Graph { get { return m_oParent != null ? m_oParent.Parent : null; } }
 		public ISageLibrary Library { get { return Graph != null ? Graph.Library : null; } }

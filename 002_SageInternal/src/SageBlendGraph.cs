@@ -42,8 +42,10 @@ namespace SageInternal
 			{
 				float weights = 0.0f;
 				float speeds = 0.0f;
-				foreach (SageAnimationClipNodeSlot clip in Clips())
+				List<SageAnimationClipNodeSlot> clips = Clips();
+				for (int i = 0; i < clips.Count; i++)
 				{
+					SageAnimationClipNodeSlot clip = clips[i];
 					if (clip.AnimState != null && clip.GetMaxTime() > 0.0f)
 					{
 						weights += clip.InputWeight;
@@ -54,13 +56,24 @@ namespace SageInternal
 			}
 		}
 
+		/// <summary>
+		/// While the graph runs, a clip that the engine has stopped at its end (and rewound) counts as
+		/// at its end; one that the library switches off while it is suspended at no weight does not.
+		/// </summary>
 		public override float CurrentTime
 		{
 			get
 			{
 				float time = 0.0f;
-				foreach (SageAnimationClipNodeSlot clip in Clips())
-					time = Mathf.Max(time, clip.GetCurrentTime());
+				List<SageAnimationClipNodeSlot> clips = Clips();
+				for (int i = 0; i < clips.Count; i++)
+				{
+					AnimationState state = clips[i].AnimState;
+					if (IsActive() && state != null && !state.enabled && !(Library.IsSuspended && Library.GlobalWeight == 0.0f))
+						time = Mathf.Max(time, clips[i].GetMaxTime());
+					else
+						time = Mathf.Max(time, clips[i].GetCurrentTime());
+				}
 				return time;
 			}
 		}
@@ -70,8 +83,9 @@ namespace SageInternal
 			get
 			{
 				float time = 0.0f;
-				foreach (SageAnimationClipNodeSlot clip in Clips())
-					time = Mathf.Max(time, clip.GetMaxTime());
+				List<SageAnimationClipNodeSlot> clips = Clips();
+				for (int i = 0; i < clips.Count; i++)
+					time = Mathf.Max(time, clips[i].GetMaxTime());
 				return time;
 			}
 		}
@@ -90,9 +104,10 @@ namespace SageInternal
 		public static List<SageAnimationClipNodeSlot> Clips(List<ISageNode> nodes)
 		{
 			List<SageAnimationClipNodeSlot> clips = new List<SageAnimationClipNodeSlot>();
-			foreach (ISageNode node in nodes)
-				foreach (ISageNodeSlot slot in node.Slots)
+			for (int i = 0; i < nodes.Count; i++)
+				for (int j = 0; j < nodes[i].Slots.Count; j++)
 				{
+					ISageNodeSlot slot = nodes[i].Slots[j];
 					if (slot is SageAnimationClipNodeSlot)
 						clips.Add((SageAnimationClipNodeSlot)slot);
 					else if (slot is SageBlendGraphStateNodeSlot && ((SageBlendGraphStateNodeSlot)slot).BlendGraph is SageBlendGraph)
@@ -115,21 +130,27 @@ namespace SageInternal
 		{
 			m_fSyncNormalizedTime = 0.0f;
 			base.Start(startTime);
-			ForEachNestedState(slot => slot.Start(startTime));
+			List<SageBaseStateNodeSlot> states = NestedStates();
+			for (int i = 0; i < states.Count; i++)
+				states[i].Start(startTime);
 		}
 
 		public override void Stop(float stopTime)
 		{
 			base.Stop(stopTime);
-			ForEachNestedState(slot => slot.Stop(stopTime));
+			List<SageBaseStateNodeSlot> states = NestedStates();
+			for (int i = 0; i < states.Count; i++)
+				states[i].Stop(stopTime);
 		}
 
-		private void ForEachNestedState(System.Action<SageBaseStateNodeSlot> action)
+		private List<SageBaseStateNodeSlot> NestedStates()
 		{
-			foreach (ISageNode node in Nodes)
-				foreach (ISageNodeSlot slot in node.Slots)
-					if (slot is SageBaseStateNodeSlot)
-						action((SageBaseStateNodeSlot)slot);
+			List<SageBaseStateNodeSlot> states = new List<SageBaseStateNodeSlot>();
+			for (int i = 0; i < Nodes.Count; i++)
+				for (int j = 0; j < Nodes[i].Slots.Count; j++)
+					if (Nodes[i].Slots[j] is SageBaseStateNodeSlot)
+						states.Add((SageBaseStateNodeSlot)Nodes[i].Slots[j]);
+			return states;
 		}
 
 		public override void Update(float deltaTime)

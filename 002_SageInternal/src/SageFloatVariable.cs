@@ -13,6 +13,7 @@ namespace SageInternal
 		private SageConfigDictionary m_oConfig = new SageConfigDictionary();
 		private Guid m_oGuid = Guid.NewGuid();
 		private string m_szName = "Default";
+		private ISageLibrary m_oParent;
 		private float m_fMin = 0.0f;
 		private float m_fMax = 1.0f;
 		private float m_fDefaultValue = 0.0f;
@@ -32,7 +33,7 @@ namespace SageInternal
 		public SageConfigDictionary Config { get { return m_oConfig; } }
 		public Guid Guid { get { return m_oGuid; } }
 		public string Name { get { return m_szName; } }
-		public ISageLibrary Parent { set; private get; }
+		public ISageLibrary Parent { set { m_oParent = value; } }
 		public virtual SageVariableType VariableType { get { return SageVariableType.Float; } }
 
 		public float Min { get { return m_fMin; } set { m_fMin = value; } }

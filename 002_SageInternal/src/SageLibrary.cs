@@ -64,29 +64,34 @@ namespace SageInternal
 			m_oConfig = config.LibraryConfig;
 			m_fGlobalSpeed = Config.Floats.Get("GlobalSpeed", m_fGlobalSpeed);
 
-			foreach (SageVariableConfig variableConfig in config.VariableConfigs)
+			for (int i = 0; i < config.VariableConfigs.Count; i++)
 			{
+				SageVariableConfig variableConfig = config.VariableConfigs[i];
 				SageVariableType variableType = (SageVariableType)variableConfig.VariableConfig.Ints.Get("VariableType", (int)SageVariableType.Float);
 				ISageVariable variable = variableType == SageVariableType.Input ? new SageInputVariable() : new SageFloatVariable();
 				variable.Parent = this;
 				variable.ReadFromConfig(variableConfig);
 				AddVariable(variable);
 			}
-			foreach (SageGraphConfig graphConfig in config.BlendGraphConfigs)
-				AddBlendGraph((ISageBlendGraph)SageFactory.CreateGraph(this, SageGraphType.Blend, graphConfig));
-			foreach (SageGraphConfig graphConfig in config.StateGraphConfigs)
-				AddStateGraph((ISageStateGraph)SageFactory.CreateGraph(this, SageGraphType.State, graphConfig));
+			for (int i = 0; i < config.BlendGraphConfigs.Count; i++)
+				AddBlendGraph((ISageBlendGraph)SageFactory.CreateGraph(this, SageGraphType.Blend, config.BlendGraphConfigs[i]));
+			for (int i = 0; i < config.StateGraphConfigs.Count; i++)
+				AddStateGraph((ISageStateGraph)SageFactory.CreateGraph(this, SageGraphType.State, config.StateGraphConfigs[i]));
 
+			List<ISageNodePort> allPorts = new List<ISageNodePort>();
+			List<ISageGraph> graphs = AllGraphs();
+			for (int i = 0; i < graphs.Count; i++)
+				allPorts.AddRange(((SageBaseGraph)graphs[i]).Ports());
 			Dictionary<Guid, SageNodePort> ports = new Dictionary<Guid, SageNodePort>();
-			foreach (ISageGraph graph in AllGraphs())
-				foreach (ISageNodePort port in ((SageBaseGraph)graph).Ports())
-					ports[port.Guid] = (SageNodePort)port;
-			foreach (SageNodePort port in ports.Values)
+			for (int i = 0; i < allPorts.Count; i++)
+				ports[allPorts[i].Guid] = (SageNodePort)allPorts[i];
+			for (int i = 0; i < allPorts.Count; i++)
 			{
-				foreach (string guid in port.LinkGuids)
+				SageNodePort port = (SageNodePort)allPorts[i];
+				for (int j = 0; j < port.LinkGuids.Count; j++)
 				{
 					SageNodePort other;
-					if (!ports.TryGetValue(new Guid(guid), out other))
+					if (!ports.TryGetValue(new Guid(port.LinkGuids[j]), out other))
 						continue;
 					SageNodePort source = port.PortDirection == SageNodePortDirection.Output ? port : other;
 					SageNodePort target = source == port ? other : port;
@@ -102,8 +107,11 @@ namespace SageInternal
 
 		private List<ISageGraph> AllGraphs()
 		{
-			List<ISageGraph> graphs = new List<ISageGraph>(m_oStateGraphs.ConvertAll(graph => (ISageGraph)graph));
-			graphs.AddRange(m_oBlendGraphs.ConvertAll(graph => (ISageGraph)graph));
+			List<ISageGraph> graphs = new List<ISageGraph>();
+			for (int i = 0; i < m_oStateGraphs.Count; i++)
+				graphs.Add(m_oStateGraphs[i]);
+			for (int i = 0; i < m_oBlendGraphs.Count; i++)
+				graphs.Add(m_oBlendGraphs[i]);
 			return graphs;
 		}
 
@@ -123,7 +131,12 @@ namespace SageInternal
 
 		public ISageBlendGraph FindBlendGraph(Guid guid)
 		{
-			return m_oBlendGraphs.Find(graph => graph.Guid == guid);
+			for (int i = 0; i < m_oBlendGraphs.Count; i++)
+			{
+				if (m_oBlendGraphs[i].Guid == guid)
+					return m_oBlendGraphs[i];
+			}
+			return null;
 		}
 
 		public void AddStateGraph(ISageStateGraph graph)
@@ -142,12 +155,22 @@ namespace SageInternal
 
 		public ISageStateGraph FindStateGraph(Guid guid)
 		{
-			return m_oStateGraphs.Find(graph => graph.Guid == guid);
+			for (int i = 0; i < m_oStateGraphs.Count; i++)
+			{
+				if (m_oStateGraphs[i].Guid == guid)
+					return m_oStateGraphs[i];
+			}
+			return null;
 		}
 
 		public ISageStateGraph FindStateGraph(string name)
 		{
-			return m_oStateGraphs.Find(graph => graph.Name == name);
+			for (int i = 0; i < m_oStateGraphs.Count; i++)
+			{
+				if (m_oStateGraphs[i].Name == name)
+					return m_oStateGraphs[i];
+			}
+			return null;
 		}
 
 		public void AddVariable(ISageVariable variable)
@@ -161,37 +184,51 @@ namespace SageInternal
 
 		public ISageVariable FindVariable(string name)
 		{
-			return m_oVariables.Find(variable => variable.Name == name);
+			for (int i = 0; i < m_oVariables.Count; i++)
+			{
+				if (m_oVariables[i].Name == name)
+					return m_oVariables[i];
+			}
+			return null;
 		}
 
 		public void Init()
 		{
-			foreach (ISageVariable variable in m_oVariables)
-				variable.Init();
-			foreach (ISageGraph graph in AllGraphs())
-				graph.Init();
+			for (int i = 0; i < m_oVariables.Count; i++)
+				m_oVariables[i].Init();
+			List<ISageGraph> graphs = AllGraphs();
+			for (int i = 0; i < graphs.Count; i++)
+				graphs[i].Init();
 		}
 
 		/// <summary>
 		/// State graphs come first, as their states join the blend graphs they play to themselves;
-		/// then the graphs learn their parents, the mixing transforms are applied, and the top state
-		/// graphs marked StartActive start.
+		/// then the graphs learn their parents, the graphs under a state machine tell their nodes
+		/// that they are stopped (so the clips they read stay disabled and rewound until their graph
+		/// starts), the mixing transforms are applied, and the top state graphs marked StartActive
+		/// start.
 		/// </summary>
 		public void PostInit()
 		{
-			foreach (ISageVariable variable in m_oVariables)
-				variable.PostInit();
+			for (int i = 0; i < m_oVariables.Count; i++)
+				m_oVariables[i].PostInit();
 			List<ISageGraph> graphs = AllGraphs();
-			foreach (ISageGraph graph in graphs)
-				graph.PostInit();
-			foreach (ISageGraph graph in graphs)
-				graph.CacheParentGraphs();
-			foreach (ISageStateGraph graph in m_oStateGraphs)
-				graph.UpdateAllMixingTransforms();
-			foreach (ISageStateGraph graph in m_oStateGraphs.ToArray())
+			for (int i = 0; i < graphs.Count; i++)
+				graphs[i].PostInit();
+			for (int i = 0; i < graphs.Count; i++)
+				graphs[i].CacheParentGraphs();
+			for (int i = 0; i < graphs.Count; i++)
 			{
-				if (graph.StartActive && graph.ParentGraph == null)
-					graph.Start(0.0f);
+				if (!graphs[i].IsActive() && graphs[i].TopParentStateGraph != null)
+					graphs[i].OnGraphStatusChanged(SageStatus.Stopped, SageStatus.Stopped);
+			}
+			for (int i = 0; i < m_oStateGraphs.Count; i++)
+				m_oStateGraphs[i].UpdateAllMixingTransforms();
+			ISageStateGraph[] stateGraphs = m_oStateGraphs.ToArray();
+			for (int i = 0; i < stateGraphs.Length; i++)
+			{
+				if (stateGraphs[i].StartActive && stateGraphs[i].ParentGraph == null)
+					stateGraphs[i].Start(0.0f);
 			}
 		}
 
@@ -199,12 +236,15 @@ namespace SageInternal
 		{
 			m_fGlobalWeight = Mathf.MoveTowards(m_fGlobalWeight, m_bSuspended ? 0.0f : 1.0f, m_fGlobalWeightSpeed * deltaTime);
 
-			foreach (ISageVariable variable in m_oVariables.ToArray())
-				variable.Update(deltaTime);
-			foreach (ISageStateGraph graph in m_oStateGraphs.ToArray())
-				graph.Update(deltaTime);
-			foreach (ISageBlendGraph graph in m_oBlendGraphs.ToArray())
-				graph.Update(deltaTime);
+			ISageVariable[] variables = m_oVariables.ToArray();
+			for (int i = 0; i < variables.Length; i++)
+				variables[i].Update(deltaTime);
+			ISageStateGraph[] stateGraphs = m_oStateGraphs.ToArray();
+			for (int i = 0; i < stateGraphs.Length; i++)
+				stateGraphs[i].Update(deltaTime);
+			ISageBlendGraph[] blendGraphs = m_oBlendGraphs.ToArray();
+			for (int i = 0; i < blendGraphs.Length; i++)
+				blendGraphs[i].Update(deltaTime);
 
 			UpdateSuspendAnims(deltaTime);
 
@@ -260,8 +300,13 @@ namespace SageInternal
 		public bool SuspendAndPlayAnimations(List<string> animations, float speed,
 			float outTime, float crossBlendTime, float inTime)
 		{
-			if (m_oAnimTarget == null || animations.Count == 0 || animations.Exists(name => m_oAnimTarget[name] == null))
+			if (m_oAnimTarget == null || animations.Count == 0)
 				return false;
+			for (int i = 0; i < animations.Count; i++)
+			{
+				if (m_oAnimTarget[animations[i]] == null)
+					return false;
+			}
 			m_oSuspendAnims = new List<string>(animations);
 			m_fSuspendSpeed = speed;
 			m_fSuspendCrossBlendTime = crossBlendTime;
@@ -306,7 +351,9 @@ namespace SageInternal
 			if (m_oSuspendState == null)
 				return;
 			m_oSuspendState.weight = Mathf.MoveTowards(m_oSuspendState.weight, 1.0f, m_fSuspendStateFadeSpeed * deltaTime);
-			float timeLeft = (m_oSuspendState.length - m_oSuspendState.time) / Mathf.Max(Mathf.Abs(m_oSuspendState.speed), 0.0001f);
+			// A clip that the engine has stopped at its end (and rewound) has no time left.
+			float timeLeft = !m_oSuspendState.enabled ? 0.0f :
+				(m_oSuspendState.length - m_oSuspendState.time) / Mathf.Max(Mathf.Abs(m_oSuspendState.speed), 0.0001f);
 			if (m_oSuspendAnims.Count > 0)
 			{
 				if (timeLeft <= m_fSuspendCrossBlendTime)

@@ -93,7 +93,12 @@ namespace SageInternal
 
 		public ISageNodeLink GetLink(ISageNodePort target)
 		{
-			return m_oLinks.Find(link => link.Source == target || link.Target == target);
+			for (int i = 0; i < m_oLinks.Count; i++)
+			{
+				if (m_oLinks[i].Source == target || m_oLinks[i].Target == target)
+					return m_oLinks[i];
+			}
+			return null;
 		}
 
 		public void Init()

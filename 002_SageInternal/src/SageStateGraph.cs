@@ -60,10 +60,10 @@ namespace SageInternal
 
 		public SageBaseStateNode FindState(string stateName)
 		{
-			foreach (ISageNode node in Nodes)
+			for (int i = 0; i < Nodes.Count; i++)
 			{
-				if (node is SageBaseStateNode && ((SageBaseStateNode)node).Name == stateName)
-					return (SageBaseStateNode)node;
+				if (Nodes[i] is SageBaseStateNode && ((SageBaseStateNode)Nodes[i]).Name == stateName)
+					return (SageBaseStateNode)Nodes[i];
 			}
 			return null;
 		}
@@ -94,11 +94,11 @@ namespace SageInternal
 			m_oMixingTransforms.Clear();
 			if (Library != null && Library.AnimTarget != null)
 			{
-				foreach (SageMixingTransfromConfig mixing in m_oMixingConfigs)
+				for (int i = 0; i < m_oMixingConfigs.Count; i++)
 				{
-					Transform transform = FindTransform(Library.AnimTarget.transform, mixing.m_szName);
+					Transform transform = FindTransform(Library.AnimTarget.transform, m_oMixingConfigs[i].m_szName);
 					if (transform != null)
-						m_oMixingTransforms.Add(new SageMixingTransfrom(transform, mixing.m_bRecursive));
+						m_oMixingTransforms.Add(new SageMixingTransfrom(transform, m_oMixingConfigs[i].m_bRecursive));
 				}
 			}
 		}
@@ -119,19 +119,19 @@ namespace SageInternal
 		public override void Start(float startTime)
 		{
 			base.Start(startTime);
-			foreach (ISageNode node in Nodes)
+			for (int i = 0; i < Nodes.Count; i++)
 			{
-				if (node is SageParallelStateMachineStateNode)
-					((SageBaseStateNode)node).StateSlot.Start(startTime);
+				if (Nodes[i] is SageParallelStateMachineStateNode)
+					((SageBaseStateNode)Nodes[i]).StateSlot.Start(startTime);
 			}
 			SageBaseStateNode initial = FindState(m_szInitialState);
 			if (initial == null)
 			{
-				foreach (ISageNode node in Nodes)
+				for (int i = 0; i < Nodes.Count; i++)
 				{
-					if (node is SageBaseStateNode && !(node is SageParallelStateMachineStateNode))
+					if (Nodes[i] is SageBaseStateNode && !(Nodes[i] is SageParallelStateMachineStateNode))
 					{
-						initial = (SageBaseStateNode)node;
+						initial = (SageBaseStateNode)Nodes[i];
 						break;
 					}
 				}
@@ -144,10 +144,10 @@ namespace SageInternal
 		{
 			base.Stop(stopTime);
 			m_oPath.Clear();
-			foreach (ISageNode node in Nodes)
+			for (int i = 0; i < Nodes.Count; i++)
 			{
-				if (node is SageParallelStateMachineStateNode)
-					((SageBaseStateNode)node).StateSlot.Stop(stopTime);
+				if (Nodes[i] is SageParallelStateMachineStateNode)
+					((SageBaseStateNode)Nodes[i]).StateSlot.Stop(stopTime);
 			}
 			if (m_oCurrentState != null)
 				m_oCurrentState.StateSlot.Stop(stopTime);
@@ -226,10 +226,11 @@ namespace SageInternal
 			if (!IsActive())
 				return;
 
-			foreach (ISageNode node in Nodes)
+			for (int i = 0; i < Nodes.Count; i++)
 			{
-				foreach (ISageNodeSlot slot in node.Slots)
+				for (int j = 0; j < Nodes[i].Slots.Count; j++)
 				{
+					ISageNodeSlot slot = Nodes[i].Slots[j];
 					if (slot is SageConditionStateNodeSlot && slot.Inputs.Count > 0 && slot.Inputs[0].Links.Count > 0)
 						((SageConditionStateNodeSlot)slot).ReactionActive = IsLinkedFromCurrent(slot);
 				}
@@ -256,9 +257,10 @@ namespace SageInternal
 			SageBaseStateNodeSlot current = CurrentStateSlot;
 			if (current == null || current.Outputs.Count == 0)
 				return false;
-			foreach (ISageNodeLink link in current.Outputs[0].Links)
+			List<ISageNodeLink> links = current.Outputs[0].Links;
+			for (int i = 0; i < links.Count; i++)
 			{
-				if (link.Target.Parent == slot)
+				if (links[i].Target.Parent == slot)
 					return true;
 			}
 			return false;
@@ -270,9 +272,10 @@ namespace SageInternal
 			float cost = float.MaxValue;
 			if (slot.Outputs.Count == 0)
 				return null;
-			foreach (ISageNodeLink link in slot.Outputs[0].Links)
+			List<ISageNodeLink> links = slot.Outputs[0].Links;
+			for (int i = 0; i < links.Count; i++)
 			{
-				SageBaseStateNodeSlot target = link.Target.Parent as SageBaseStateNodeSlot;
+				SageBaseStateNodeSlot target = links[i].Target.Parent as SageBaseStateNodeSlot;
 				if (target != null && target.Parent is SageBaseStateNode && target.InCost >= 0.0f && target.InCost < cost)
 				{
 					cost = target.InCost;
@@ -286,31 +289,33 @@ namespace SageInternal
 		{
 			if (animState == null)
 				return;
-			foreach (SageMixingTransfrom mixing in m_oMixingTransforms)
-				animState.AddMixingTransform(mixing.m_oTransform, mixing.m_bRecursive);
+			for (int i = 0; i < m_oMixingTransforms.Count; i++)
+				animState.AddMixingTransform(m_oMixingTransforms[i].m_oTransform, m_oMixingTransforms[i].m_bRecursive);
 		}
 
 		public void RemoveMixingTransforms(AnimationState animState)
 		{
 			if (animState == null)
 				return;
-			foreach (SageMixingTransfrom mixing in m_oMixingTransforms)
-				animState.RemoveMixingTransform(mixing.m_oTransform);
+			for (int i = 0; i < m_oMixingTransforms.Count; i++)
+				animState.RemoveMixingTransform(m_oMixingTransforms[i].m_oTransform);
 		}
 
 		public void UpdateAllMixingTransforms()
 		{
-			foreach (SageAnimationClipNodeSlot clip in SageBlendGraph.Clips(Nodes))
+			List<SageAnimationClipNodeSlot> clips = SageBlendGraph.Clips(Nodes);
+			for (int i = 0; i < clips.Count; i++)
 			{
-				RemoveMixingTransforms(clip.AnimState);
-				AddMixingTransforms(clip.AnimState);
+				RemoveMixingTransforms(clips[i].AnimState);
+				AddMixingTransforms(clips[i].AnimState);
 			}
 		}
 
 		public void RemoveAllMixingTransforms()
 		{
-			foreach (SageAnimationClipNodeSlot clip in SageBlendGraph.Clips(Nodes))
-				RemoveMixingTransforms(clip.AnimState);
+			List<SageAnimationClipNodeSlot> clips = SageBlendGraph.Clips(Nodes);
+			for (int i = 0; i < clips.Count; i++)
+				RemoveMixingTransforms(clips[i].AnimState);
 		}
 	}
 }
