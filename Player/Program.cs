@@ -15,7 +15,8 @@ public static class Program
   press NAME        put a finger on the dive, tuck or pike button and keep it there
   release NAME      take it off again
   key NAME          press a key (key space)
-  wait SECONDS      let time pass (it passes only here, a frame per other command)
+  wait SECONDS      let time pass, in frames of a sixtieth of a second; tap, press, release
+                    and key run one frame each, and the other lines none
   show              the screen: panel, labels, diver, and what the online service, ads and sound were told
   quit              end the game";
 

@@ -72,8 +72,18 @@ public class DiveRulesTests
 		Assert.Equal("Dive 2", run.Label("diveNumber"));
 		Assert.Equal("1 / 3", run.Label("diveAttempt"));
 
-		Score(run, 0f, 0.5f);
-		run.Do("tap continue");
+		for (int dive = 1; dive < 10; dive++)
+		{
+			Score(run, 0f, 0.5f);
+			run.Do("tap continue");
+		}
+		// An S on the last attempt at a difficult dive.
+		for (int attempt = 0; attempt < 3; attempt++)
+		{
+			Score(run, attempt < 2 ? 0.6f : 0f, attempt < 2 ? 60f : 0.5f);
+			run.Do("tap continue");
+		}
+		Assert.True(PlayerPrefs.HasKey("grp.last"));
 		int score = run.scene.diveManager.player.score;
 		for (int attempt = 1; attempt <= 3; attempt++)
 		{

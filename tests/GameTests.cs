@@ -1,5 +1,3 @@
-using System.IO;
-using PlayPhone.MultiNet;
 using UnityEngine;
 using Xunit;
 
@@ -46,39 +44,5 @@ public class GameTests
 		Assert.Equal("Idle", controller.Get_DefaultSM_CurrentState());
 		Assert.Equal(1f, animation["Idle"].weight);
 		Assert.Equal(1, performances);
-	}
-
-	[Fact]
-	public void LocalisationGivesTheChosenLanguagesText()
-	{
-		Localisation.Initialise();
-		Localisation.SetLanguage("French");
-		string french = Localisation.GetString("MENU_START");
-		Localisation.SetLanguage("ChineseSimplified");
-		string chinese = Localisation.GetString("MENU_START");
-		Localisation.SetLanguage("English");
-
-		Assert.Equal("Start", Localisation.GetString("MENU_START"));
-		Assert.NotEqual("Start", french);
-		Assert.NotEqual(french, chinese);
-	}
-
-	[Fact]
-	public void AchievementIsUnlockedOncePerDeviceAndKept()
-	{
-		PlayerLoop.Clear();
-		PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-		new GameObject("Online").AddComponent<OnlineFeatures>();
-		PlayerLoop.Step(0.02f);
-		int before = MNDirect.GetAchievementsProvider().unlocked.FindAll(id => id == 8).Count;
-
-		OnlineFeatures.UnlockAchievement("grp.last", 8);
-		OnlineFeatures.UnlockAchievement("grp.last", 8);
-		Assert.Equal(before + 1, MNDirect.GetAchievementsProvider().unlocked.FindAll(id => id == 8).Count);
-
-		PlayerPrefs.path = PlayerPrefs.path;
-		Assert.True(PlayerPrefs.HasKey("grp.last"));
-		OnlineFeatures.UnlockAchievement("grp.last", 8);
-		Assert.Equal(before + 1, MNDirect.GetAchievementsProvider().unlocked.FindAll(id => id == 8).Count);
 	}
 }

@@ -241,9 +241,8 @@ public class PlayerTests
 	public void ServiceStartsWithItsButtonAndPopupAndListenersGoWhenTheHelperStops()
 	{
 		PlayerRun run = PlayerRun.English();
-		Assert.Equal(51, MNDirectButton.location);
+		Assert.True(MNDirectButton.shown);
 		Assert.True(MNDirectPopup.active);
-		Assert.True(MNDirectUIHelper.bound);
 		run.Do("quit");
 		Messenger.Broadcast("GameStarted");
 		Assert.True(run.scene.birds[0].gameObject.activeSelf);

@@ -16,18 +16,12 @@ public static class AdMobAndroidAdapter
 /// <summary>Full-screen ads, cached by location before they are shown.</summary>
 public static class ChartBoostAndroid
 {
-	/// <summary>Stand-in: what init was given.</summary>
-	public static string appId { get; private set; }
-	public static string appSignature { get; private set; }
-
 	/// <summary>Stand-in: the locations with an ad cached, and those shown, in order.</summary>
 	public static readonly HashSet<string> cached = new HashSet<string>();
 	public static readonly List<string> shown = new List<string>();
 
 	public static void init(string id, string signature)
 	{
-		appId = id;
-		appSignature = signature;
 	}
 
 	public static void cacheInterstitial(string location) { cached.Add(location); }

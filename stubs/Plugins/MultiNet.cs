@@ -9,10 +9,6 @@ namespace PlayPhone.MultiNet
 	{
 		static readonly Achievements achievements = new Achievements();
 
-		/// <summary>Stand-in: what Init was given.</summary>
-		public static int gameId { get; private set; }
-		public static string gameSecret { get; private set; }
-
 		/// <summary>Stand-in: the game set that scores are posted to.</summary>
 		public static int gameSetId { get; private set; }
 
@@ -24,8 +20,6 @@ namespace PlayPhone.MultiNet
 
 		public static void Init(int id, string secret)
 		{
-			gameId = id;
-			gameSecret = secret;
 		}
 
 		public static void SetDefaultGameSetId(int id) { gameSetId = id; }
@@ -58,11 +52,10 @@ namespace PlayPhone.MultiNet
 	/// <summary>The service's button on the game's screen.</summary>
 	public static class MNDirectButton
 	{
-		/// <summary>Stand-in: where the button sits, and whether it is shown.</summary>
-		public static int location { get; private set; }
+		/// <summary>Stand-in: whether the button is shown.</summary>
 		public static bool shown { get; private set; }
 
-		public static void InitWithLocation(int where) { location = where; }
+		public static void InitWithLocation(int where) { }
 		public static void Show() { shown = true; }
 		public static void Hide() { shown = false; }
 	}
@@ -70,22 +63,20 @@ namespace PlayPhone.MultiNet
 	/// <summary>The service's pop-up notices.</summary>
 	public static class MNDirectPopup
 	{
-		/// <summary>Stand-in: what Init was given, and whether pop-ups are on.</summary>
-		public static int options { get; private set; }
+		/// <summary>Stand-in: whether pop-ups are on.</summary>
 		public static bool active { get; private set; }
 
-		public static void Init(int flags) { options = flags; }
+		public static void Init(int flags) { }
 		public static void SetActive(bool on) { active = on; }
 	}
 
 	/// <summary>The service's own screens.</summary>
 	public static class MNDirectUIHelper
 	{
-		/// <summary>Stand-in: whether the helper was bound, and whether the dashboard was shown.</summary>
-		public static bool bound { get; private set; }
+		/// <summary>Stand-in: whether the dashboard was shown.</summary>
 		public static bool dashboardShown { get; private set; }
 
-		public static void BindHostActivity() { bound = true; }
+		public static void BindHostActivity() { }
 		public static void ShowDashboard() { dashboardShown = true; }
 	}
 }

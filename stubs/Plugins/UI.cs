@@ -9,14 +9,9 @@ public class SpriteText : MonoBehaviour
 {
 	public string Text = string.Empty;
 
-	/// <summary>Stand-in: the font and material last set.</summary>
-	public TextAsset fontAsset { get; private set; }
-	public Material fontMaterial { get; private set; }
-
+	/// <summary>Stand-in: there is no drawing, so the font is not kept.</summary>
 	public void SetFont(TextAsset font, Material material)
 	{
-		fontAsset = font;
-		fontMaterial = material;
 	}
 }
 

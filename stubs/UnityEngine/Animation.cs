@@ -8,7 +8,6 @@ namespace UnityEngine
 	{
 		Default = 0,
 		Once = 1,
-		Clamp = 1,
 		Loop = 2,
 		PingPong = 4,
 		ClampForever = 8
@@ -40,7 +39,6 @@ namespace UnityEngine
 
 	public sealed class AnimationState
 	{
-		readonly List<Transform> mixingTransforms = new List<Transform>();
 		internal float fadeTarget = -1f;
 		internal float fadeSpeed;
 
@@ -70,22 +68,18 @@ namespace UnityEngine
 		}
 
 		/// <summary>Limits the state to that part of the body; the placeholder clips animate nothing,
-		/// so it is only kept.</summary>
+		/// so it does nothing.</summary>
 		public void AddMixingTransform(Transform mix, bool recursive)
 		{
-			mixingTransforms.Add(mix);
 		}
 
 		public void RemoveMixingTransform(Transform mix)
 		{
-			mixingTransforms.Remove(mix);
 		}
 
 		internal AnimationState Copy()
 		{
-			AnimationState copy = (AnimationState)MemberwiseClone();
-			copy.mixingTransforms.Clear();
-			return copy;
+			return (AnimationState)MemberwiseClone();
 		}
 	}
 
