@@ -18,10 +18,12 @@ public class OnlineFeatures : MonoBehaviour
 	
 	void Start () 
 	{
+		// The dictionary is static, so a reloaded scene or a second instance fills it afresh.
+		achievements.Clear();
+		
 		Achievement newAchievement1 = new Achievement();
 		newAchievement1.name = "grp.supporter";
 		newAchievement1.id = "Supporter";
-		// Dictionary.Add throws on a duplicate key, so this Start may run only once per process.
 		achievements.Add("grp.supporter",newAchievement1);
 		
 		Achievement newAchievement2 = new Achievement();
