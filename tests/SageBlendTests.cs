@@ -16,6 +16,26 @@ public class SageBlendTests
 		return node;
 	}
 
+	/// <summary>A FloatBlend node driven by the variable, with an entry over each range (min and max
+	/// in pairs) that weights the clip of the same index.</summary>
+	static void BlendEntries(SageGraphConfig blend, SageConfigDictionary variable, params float[] ranges)
+	{
+		SageNodeSlotConfig controller = SageConfigs.Node(blend, SageNodeType.FloatBlend);
+		SageNodeConfig blendNode = blend.NodeConfigs[blend.NodeConfigs.Count - 1];
+		for (int i = 0; i < ranges.Length; i += 2)
+		{
+			SageNodeSlotConfig entry = new SageNodeSlotConfig();
+			entry.NodeSlotConfig.Ints.Set("NodeSlotType", (int)SageNodeSlotType.FloatBlendEntry);
+			entry.NodeSlotConfig.Floats.Set("Min", ranges[i]);
+			entry.NodeSlotConfig.Floats.Set("Max", ranges[i + 1]);
+			entry.NodePortOutputs.Add(SageConfigs.Port());
+			blendNode.NodeSlotConfigs.Add(entry);
+			Clip(blend, i / 2).NodePortInputs.Add(SageConfigs.Port());
+			SageConfigs.Link(entry, Clip(blend, i / 2));
+		}
+		SageConfigs.Link(VariableNode(blend, variable), controller);
+	}
+
 	/// <summary>A state machine whose one state plays the blend graph.</summary>
 	static void Play(SageConfigs configs, SageGraphConfig blend)
 	{
@@ -30,25 +50,8 @@ public class SageBlendTests
 		SageConfigDictionary slow = configs.Variable("Slow", 0f, 1f);
 		SageConfigDictionary fast = configs.Variable("Fast", 0f, 1f);
 		SageGraphConfig blend = configs.BlendGraph(WrapMode.Loop, "A", "B");
-		SageNodeSlotConfig a = Clip(blend, 0);
-		SageNodeSlotConfig b = Clip(blend, 1);
-		a.NodePortInputs.Add(SageConfigs.Port());
-		b.NodePortInputs.Add(SageConfigs.Port());
-
 		// Mix blends A over [0, 0.6] into B over [0.4, 1].
-		SageNodeSlotConfig controller = SageConfigs.Node(blend, SageNodeType.FloatBlend);
-		SageNodeConfig blendNode = blend.NodeConfigs[blend.NodeConfigs.Count - 1];
-		foreach (float[] range in new[] { new[] { 0f, 0.6f }, new[] { 0.4f, 1f } })
-		{
-			SageNodeSlotConfig entry = new SageNodeSlotConfig();
-			entry.NodeSlotConfig.Floats.Set("Min", range[0]);
-			entry.NodeSlotConfig.Floats.Set("Max", range[1]);
-			entry.NodePortOutputs.Add(SageConfigs.Port());
-			blendNode.NodeSlotConfigs.Add(entry);
-		}
-		SageConfigs.Link(VariableNode(blend, mix), controller);
-		SageConfigs.Link(blendNode.NodeSlotConfigs[1], a);
-		SageConfigs.Link(blendNode.NodeSlotConfigs[2], b);
+		BlendEntries(blend, mix, 0f, 0.6f, 0.4f, 1f);
 
 		// The larger of Slow and Fast drives A's speed, the smaller B's.
 		SageNodeSlotConfig max = SageConfigs.Node(blend, SageNodeType.FloatMax);
@@ -61,8 +64,8 @@ public class SageBlendTests
 		SageConfigs.Link(fastNode, max, 0, 1);
 		SageConfigs.Link(slowNode, min);
 		SageConfigs.Link(fastNode, min, 0, 1);
-		SageConfigs.Link(max, a, 0, 1);
-		SageConfigs.Link(min, b, 0, 1);
+		SageConfigs.Link(max, Clip(blend, 0), 0, 1);
+		SageConfigs.Link(min, Clip(blend, 1), 0, 1);
 		Play(configs, blend);
 		SageController sage = configs.Run("A", 1f, "B", 1f);
 
@@ -79,6 +82,40 @@ public class SageBlendTests
 		PlayerLoop.Step(0.02f);
 		Assert.Equal(1f, sage.animation["A"].weight, 3);
 		Assert.Equal(0f, sage.animation["B"].weight, 3);
+	}
+
+	[Fact]
+	public void BlendEntriesMeetingAtTheValueShareItAndMinAndMaxPassValuesOutsideZeroToOne()
+	{
+		SageConfigs configs = new SageConfigs();
+		SageConfigDictionary mix = configs.Variable("Mix", 0f, 1f);
+		SageGraphConfig blend = configs.BlendGraph(WrapMode.Loop, "A", "B", "C", "Back");
+		// A over [0, 0.5] meets B over [0.5, 1]; C's range lies above any value of Mix.
+		BlendEntries(blend, mix, 0f, 0.5f, 0.5f, 1f, 2f, 3f);
+		// The smallest of A's times, past 1 once it loops, and the largest of Back's, below 0 as it
+		// plays backwards.
+		Clip(blend, 3).NodeSlotConfig.Floats.Set("BaseSpeed", -1f);
+		SageNodeSlotConfig min = SageConfigs.Node(blend, SageNodeType.FloatMin);
+		SageNodeSlotConfig max = SageConfigs.Node(blend, SageNodeType.FloatMax);
+		foreach (int clip in new[] { 0, 3 })
+			Clip(blend, clip).NodePortOutputs[0].NodePortConfig.Ints.Set("VariableType", (int)SageVariableType.Float);
+		SageConfigs.Link(Clip(blend, 0), min);
+		SageConfigs.Link(Clip(blend, 3), max);
+		Play(configs, blend);
+		SageController sage = configs.Run("A", 0.5f, "B", 1f, "C", 1f, "Back", 0.5f);
+
+		sage.SetFloat("Mix", 0.5f);
+		PlayerLoop.Run(1f);
+		Assert.Equal(0.5f, sage.animation["A"].weight, 3);
+		Assert.Equal(0.5f, sage.animation["B"].weight, 3);
+		System.Collections.Generic.List<ISageNode> nodes = sage.Library.BlendGraphs[0].Nodes;
+		Assert.InRange((float)nodes[nodes.Count - 2].Slots[0].Outputs[0].Value, 1.8f, 2.2f);
+		Assert.InRange((float)nodes[nodes.Count - 1].Slots[0].Outputs[0].Value, -2.2f, -1.8f);
+
+		sage.SetFloat("Mix", 1f);
+		PlayerLoop.Step(0.02f);
+		Assert.Equal(1f, sage.animation["B"].weight, 3);
+		Assert.Equal(0f, sage.animation["C"].weight, 3);
 	}
 
 	[Fact]
@@ -176,7 +213,11 @@ public class SageBlendTests
 		SageConfigs.State(upper, "Wave", configs.BlendGraph(WrapMode.Loop, "Wave"));
 		SageGraphConfig outer = configs.StateMachine("Outer", "Sub");
 		SageConfigs.Node(outer, SageNodeType.StateMachineState, "Sub").NodeSlotConfig.Strings.Set("StateGraphGuid", inner.GraphConfig.Strings.Get("Guid", ""));
-		SageConfigs.State(outer, "Rest", configs.BlendGraph(WrapMode.Loop, "Rest"));
+		SageGraphConfig rest = configs.BlendGraph(WrapMode.Loop, "Rest");
+		SageConfigs.State(outer, "Rest", rest);
+		// A state machine state in a blend graph whose state machine is not found takes its weight and
+		// plays nothing.
+		SageConfigs.Link(VariableNode(rest, configs.Variable("Lost", 0f, 1f)), SageConfigs.Node(rest, SageNodeType.StateMachineState));
 		SageConfigs.Node(outer, SageNodeType.ParallelStateMachineState, "Upper").NodeSlotConfig.Strings.Set("StateGraphGuid", upper.GraphConfig.Strings.Get("Guid", ""));
 		SageController sage = configs.Run("Idle", 1f, "Wave", 1f, "Rest", 1f);
 

@@ -177,8 +177,8 @@ namespace SageInternal {
 					InitCache();
 					
 					EnableAnimState();
-					SetAnimState( 0.0f, FinalSpeed, BlendGraph.TopParentStateGraph	!= null ? BlendGraph.TopParentStateGraph.Layer	 : 0,
-													BlendGraph.TopParentStateGraph	!= null ? BlendGraph.TopParentStateGraph.BlendMode : AnimationBlendMode.Blend,
+					SetAnimState( 0.0f, FinalSpeed, BlendGraph != null && BlendGraph.TopParentStateGraph	!= null ? BlendGraph.TopParentStateGraph.Layer	 : 0,
+													BlendGraph != null && BlendGraph.TopParentStateGraph	!= null ? BlendGraph.TopParentStateGraph.BlendMode : AnimationBlendMode.Blend,
 													WrapMode, false );
 					if (BlendGraph != null && BlendGraph.ParentStateGraph != null) {
 						BlendGraph.ParentStateGraph.AddMixingTransforms( m_oAnimState );

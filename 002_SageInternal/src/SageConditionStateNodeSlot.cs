@@ -429,6 +429,7 @@ namespace SageInternal
 				m_eCondition2Reaction = (SageConditionReaction)Config.Ints.Get("Condition2Reaction", (int)SageConditionReaction.Transisiton);
 				m_fCondition2Value = Config.Floats.Get("Condition2Value", 0f);
 				
+				DestroyDelegate();
 				m_oFloatVariable = null;
 				// When the key is absent, the current guid is kept. A malformed string makes the
 				// Guid constructor throw.

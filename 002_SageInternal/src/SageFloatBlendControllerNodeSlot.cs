@@ -115,8 +115,9 @@ namespace SageInternal
             // With overlapping entries this range is negative. For example, entries [0,0.6] and
             // [0.4,1] give 0.4 - 0.6 = -0.2.
             float fCurrentBlendingMinMaxRange = m_fCurrentBlendingMaxOfMins - m_fCurrentBlendingMinOfMaxs;
-            // Continuing that example, a value of 0.45 gives (0.45 - 0.6) / -0.2 = 0.75.
-            float fBlendRatio = (m_fValue - m_fCurrentBlendingMinOfMaxs) / fCurrentBlendingMinMaxRange;
+            // Continuing that example, a value of 0.45 gives (0.45 - 0.6) / -0.2 = 0.75. Entries that
+            // only meet at the value, such as [0,0.5] and [0.5,1] at 0.5, have no range and share it.
+            float fBlendRatio = fCurrentBlendingMinMaxRange != 0f ? (m_fValue - m_fCurrentBlendingMinOfMaxs) / fCurrentBlendingMinMaxRange : 0.5f;
 
             // A single containing entry takes the full multiplier, whatever its position inside
             // its range.

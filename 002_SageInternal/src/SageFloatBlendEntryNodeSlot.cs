@@ -81,9 +81,9 @@ namespace SageInternal
         override public void ReadFromConfig(SageNodeSlotConfig config)
         {
             base.ReadFromConfig(config);
-            // Min is read first, against the current Max, which defaults to 1. A config of Min 2,
-            // Max 3 yields [1,3], not [2,3].
-            Min = Config.Floats.Get("Min", Min);
+            // Min is read into its field, so the default Max of 1 does not clamp it, and Max is then
+            // kept at or above it. A config of Min 2, Max 3 yields [2,3].
+            m_fMin = Config.Floats.Get("Min", Min);
             Max = Config.Floats.Get("Max", Max);
         }
     }

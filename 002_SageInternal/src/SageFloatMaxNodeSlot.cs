@@ -28,9 +28,8 @@ namespace SageInternal
         {
             if (source.VariableType == SageVariableType.Float)
             {
-                // Starting at 0 means the result is never below 0. For example, inputs -0.5 and
-                // -0.2 give 0.
-                float fMaxFloat = 0f;
+                // Starting below every float, so inputs -0.5 and -0.2 give -0.2.
+                float fMaxFloat = float.MinValue;
                 int nValueCount = 0;
                 for (int ii = 0; ii < Inputs.Count; ii++)
                 {

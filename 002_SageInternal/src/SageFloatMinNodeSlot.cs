@@ -28,9 +28,8 @@ namespace SageInternal
         {
             if (source.VariableType == SageVariableType.Float)
             {
-                // Starting at 1 means the result is never above 1. For example, inputs 1.5 and 2
-                // give 1.
-                float fMinFloat = 1f;
+                // Starting above every float, so inputs 1.5 and 2 give 1.5.
+                float fMinFloat = float.MaxValue;
                 int nValueCount = 0;
                 for (int ii = 0; ii < Inputs.Count; ii++)
                 {

@@ -174,8 +174,9 @@ namespace SageInternal
     {
       base.ReadFromConfig(config);
 
-      // Cleared directly so the FloatVariable setter below sees a change and subscribes; no
-      // handler is removed here.
+      // The old variable's handler is removed, then the field cleared directly so the FloatVariable
+      // setter below sees a change and subscribes.
+      DestroyDelegate();
       m_oFloatVariable = null;
       // The current Guid string is the fallback, so a missing key keeps the old Guid and is also
       // written into the table.

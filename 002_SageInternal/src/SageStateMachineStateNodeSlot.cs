@@ -210,9 +210,8 @@ namespace SageInternal
             }
 
             // setup state with its input
-            if (Inputs.Count > 0 && Inputs[0].VariableType == SageVariableType.Float)
+            if (StateGraph != null && Inputs.Count > 0 && Inputs[0].VariableType == SageVariableType.Float)
             {
-                // This assignment assumes StateGraph is not null when the first input is float.
                 StateGraph.InputWeight = (Inputs[0].Value != null ? (float)(Inputs[0].Value) : 0);
             }
 
@@ -256,7 +255,7 @@ namespace SageInternal
             base.OnInputValueChanged(source, portIndex, value);
 
             // setup state with its input
-            if (portIndex == 0 && Inputs.Count > 0 && Inputs[0].VariableType == SageVariableType.Float)
+            if (StateGraph != null && portIndex == 0 && Inputs.Count > 0 && Inputs[0].VariableType == SageVariableType.Float)
             {
                 StateGraph.InputWeight = (float)value;
             }
