@@ -91,7 +91,7 @@ public class DiveMananger : MonoBehaviour
 	private float scoreJumpPower;
 	
 	private int diveIndex;
-	private Transform t;
+	private Transform cameraTarget;
 	public Transform airplane;
 	private Transform planeClone;
 	
@@ -108,7 +108,7 @@ public class DiveMananger : MonoBehaviour
 		Messenger.AddListener<Transform>("CharacterSet", OnCharacterSet);
 		// Reusable helper transform used as the camera transition target for dives after the
 		// first.
-		t = new GameObject().transform;
+		cameraTarget = new GameObject().transform;
 		
 		ChartBoostAndroid.init("YOUR_CHARTBOOST_APP_ID", "YOUR_CHARTBOOST_APP_SIGNATURE");
 	}
@@ -195,10 +195,10 @@ public class DiveMananger : MonoBehaviour
 		}
 		else
 		{
-			t.position = cameraLocation.position + dives[diveIndex].cameraPositionOffset;
-			t.rotation = cameraLocation.rotation;
+			cameraTarget.position = cameraLocation.position + dives[diveIndex].cameraPositionOffset;
+			cameraTarget.rotation = cameraLocation.rotation;
 			
-			cameraTransition.target = t;
+			cameraTransition.target = cameraTarget;
 			cameraTransition.moving = true;
 		}
 	}

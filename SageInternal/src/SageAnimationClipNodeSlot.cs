@@ -117,7 +117,7 @@ namespace SageInternal {
 		/// </summary>
 		public float InputWeight {
 			get {
-				if (Inputs.Count > 0 && Inputs[0].Links.Count > 0) {
+				if (Inputs.Count > 0 && Inputs[mc_nWeightInputPortIndex].Links.Count > 0) {
 					return m_fInputWeight;
 				}
 				
@@ -127,7 +127,7 @@ namespace SageInternal {
 
 		public float LocalSpeed {
 			get {
-				if (Inputs.Count > 1 && Inputs[1].Links.Count > 0) {
+				if (Inputs.Count > 1 && Inputs[mc_nSpeedInputPortIndex].Links.Count > 0) {
 					// The speed input is the lerp factor, clamped to 0..1 by Mathf.Lerp. For
 					// example, base 1, max 2 and input 0.25 give 1.25.
 					return Mathf.Lerp( BaseSpeed, MaxSpeed, m_fInputSpeed );
@@ -365,7 +365,7 @@ namespace SageInternal {
 				// Output time
 				if (Outputs.Count > 0) {
 					// Normalized time, or 0 when there is no state or it is disabled.
-					Outputs[0].Value = GetAnimTime();
+					Outputs[mc_nTimeOutputPortIndex].Value = GetAnimTime();
 				}
 
 				// Movement

@@ -86,7 +86,7 @@ namespace SageInternal
 
         if(Outputs.Count > 0)
         {
-          Outputs[0].Value = m_oFloatVariable.NormalizedValue;
+          Outputs[mc_nValueOutputPortIndex].Value = m_oFloatVariable.NormalizedValue;
         }
       }
     }
@@ -124,7 +124,7 @@ namespace SageInternal
       {
         if(Outputs.Count > 0 && m_oFloatVariable != null)
         {
-          Outputs[0].Value = m_oFloatVariable.NormalizedValue;
+          Outputs[mc_nValueOutputPortIndex].Value = m_oFloatVariable.NormalizedValue;
         }
       }
     }
@@ -139,7 +139,7 @@ namespace SageInternal
       {       
         if(Outputs.Count > 0 && m_oFloatVariable != null)
         {
-          Outputs[0].Value = m_oFloatVariable.NormalizedValue;
+          Outputs[mc_nValueOutputPortIndex].Value = m_oFloatVariable.NormalizedValue;
         }
       }
     }
@@ -197,7 +197,7 @@ namespace SageInternal
       {
         if(Outputs.Count > 0 && m_oFloatVariable != null)
         {
-          Outputs[0].Value = m_oFloatVariable.NormalizedValue;
+          Outputs[mc_nValueOutputPortIndex].Value = m_oFloatVariable.NormalizedValue;
         }
       }
 
