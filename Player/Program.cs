@@ -1,4 +1,4 @@
-// The start, standing in for the engine's player: it runs the scene's frames and turns typed lines
+// Stands in for the engine's player: it runs the scene's frames and turns typed lines
 // into what a touch screen and a keyboard would do, and shows the screen as text. See README.md.
 using System;
 using System.Collections.Generic;

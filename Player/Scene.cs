@@ -1,4 +1,4 @@
-// The start, standing in for the engine's player: it builds the game's one scene in code (the engine's
+// Stands in for the engine's player: it builds the game's one scene in code (the engine's
 // scene file is not part of the project, and the art is blank placeholders). See README.md.
 using System.Collections.Generic;
 using System.Reflection;

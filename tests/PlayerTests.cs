@@ -3,7 +3,7 @@ using PlayPhone.MultiNet;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The game's jobs, each run from the Player.</summary>
+/// <summary>What the game does, each run from the Player.</summary>
 public class PlayerTests
 {
 	[Fact]
